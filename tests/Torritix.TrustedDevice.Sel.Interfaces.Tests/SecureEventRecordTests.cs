@@ -85,7 +85,8 @@ namespace Torritix.TrustedDevice.Sel.Interfaces.Tests
         [Fact]
         public void DeserializeFindsRecordTypesInModuleAssemblies()
         {
-            var queue = new Guid("{5a3e0c4e-7d0b-4c52-9f6e-2b1f3c4d5e60}");
+            // The const is compiled in, so naming it does not load the module assembly.
+            var queue = new Guid(SampleModule.SampleRecord.SampleQueueId);
             var bytes = new SecureEventRecord { ComponentId = 21, MessageId = 4 }.GetBytes();
 
             var read = SecureEventRecord.Deserialize(queue, bytes);

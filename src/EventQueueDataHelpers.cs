@@ -37,10 +37,10 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
     public static class EventQueueDataHelpers
     {
         /// <summary>
-        /// The cache is filled lazily and is not locked, unlike the record type cache in
-        /// SecureEventRecord.
+        /// The cache is filled lazily and locked, like the record type cache in SecureEventRecord.
         /// </summary>
         private static Dictionary<Guid, EventQueueData> _eventData = new Dictionary<Guid, EventQueueData>();
+        private static readonly object _eventDataLock = new object();
         private static void LoadEventData()
         {
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
@@ -79,72 +79,78 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
 
         public static string ToString(this ushort componentId, Guid eventQueueGuid)
         {
-            // An unknown queue can cause up to two full assembly scans per call, and a queue that
-            // is never found keeps rescanning on every call.
-            if (!_eventData.ContainsKey(eventQueueGuid))
+            lock (_eventDataLock)
             {
-                LoadEventData();
-            }
-            // The default output is the plain number in a fixed culture, so it stays the same on
-            // any machine locale.
-            string ret = componentId.ToString(new System.Globalization.CultureInfo("en-US"));
-            EventQueueData qData = null;
-            if (!_eventData.TryGetValue(eventQueueGuid, out qData))
-            {
-                LoadEventData();
+                // An unknown queue can cause up to two full assembly scans per call, and a queue that
+                // is never found keeps rescanning on every call.
+                if (!_eventData.ContainsKey(eventQueueGuid))
+                {
+                    LoadEventData();
+                }
+                // The default output is the plain number in a fixed culture, so it stays the same on
+                // any machine locale.
+                string ret = componentId.ToString(new System.Globalization.CultureInfo("en-US"));
+                EventQueueData qData = null;
                 if (!_eventData.TryGetValue(eventQueueGuid, out qData))
                 {
-                    qData = null;
+                    LoadEventData();
+                    if (!_eventData.TryGetValue(eventQueueGuid, out qData))
+                    {
+                        qData = null;
+                    }
                 }
-            }
-            if (qData != null)
-            {
-                try
+                if (qData != null)
                 {
-                    // Enum.ToObject accepts values that are not defined in the enum, and ToString
-                    // then returns the number, so undefined ids still print as digits.
-                    ret = Enum.ToObject(qData.ComponentIdType, componentId).ToString();
+                    try
+                    {
+                        // Enum.ToObject accepts values that are not defined in the enum, and ToString
+                        // then returns the number, so undefined ids still print as digits.
+                        ret = Enum.ToObject(qData.ComponentIdType, componentId).ToString();
+                    }
+                    catch (ArgumentException)
+                    {
+                        // not a valid enum value,
+                    }
                 }
-                catch (ArgumentException)
-                {
-                    // not a valid enum value,
-                }
-            }
 
-            return ret;
+                return ret;
+            }
         }
 
         public static string ToString(this ushort messageId, Guid eventQueueGuid, ushort componentId)
         {
-            if (!_eventData.ContainsKey(eventQueueGuid))
+            lock (_eventDataLock)
             {
-                LoadEventData();
-            }
-            string ret = messageId.ToString(new System.Globalization.CultureInfo("en-US"));
-            EventQueueData qData = null;
-            if (!_eventData.TryGetValue(eventQueueGuid, out qData))
-            {
-                LoadEventData();
+                if (!_eventData.ContainsKey(eventQueueGuid))
+                {
+                    LoadEventData();
+                }
+                string ret = messageId.ToString(new System.Globalization.CultureInfo("en-US"));
+                EventQueueData qData = null;
                 if (!_eventData.TryGetValue(eventQueueGuid, out qData))
                 {
-                    qData = null;
+                    LoadEventData();
+                    if (!_eventData.TryGetValue(eventQueueGuid, out qData))
+                    {
+                        qData = null;
+                    }
                 }
-            }
-            // Message names depend on the component id as well, because each component can have
-            // its own message enum.
-            if (qData != null && qData.MessageIdTypes.ContainsKey(componentId))
-            {
-                try
+                // Message names depend on the component id as well, because each component can have
+                // its own message enum.
+                if (qData != null && qData.MessageIdTypes.ContainsKey(componentId))
                 {
-                    ret = Enum.ToObject(qData.MessageIdTypes[componentId], messageId).ToString();
+                    try
+                    {
+                        ret = Enum.ToObject(qData.MessageIdTypes[componentId], messageId).ToString();
+                    }
+                    catch (ArgumentException)
+                    {
+                        // not a valid enum value,
+                    }
                 }
-                catch (ArgumentException)
-                {
-                    // not a valid enum value,
-                }
-            }
 
-            return ret;
+                return ret;
+            }
         }
 
         public static Guid GetQueueGuid(this IEventData data)

@@ -252,10 +252,10 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
             if (data.Length >= dataOffset + sizeof(int))
             {
                 UInt32 uValue = BitConverter.ToUInt32(data, dataOffset);
-                // The length is checked as unsigned arithmetic, so a claimed length longer than
+                // The length is checked in 64-bit arithmetic, so a claimed length longer than
                 // the buffer leaves Data null instead of throwing. For example, a 24-byte buffer
                 // with length 4 gives 4 data bytes.
-                if( uValue != 0 && (uValue + dataOffset + sizeof(int)) <= data.Length)
+                if( uValue != 0 && ((long)uValue + dataOffset + sizeof(int)) <= data.Length)
                 {
                     bValue = new byte[uValue];
                     // Data starts at offset 20, right after the 4-byte length field.

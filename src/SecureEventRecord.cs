@@ -440,9 +440,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
             BitConverter.GetBytes(this.ComponentId).CopyTo(buffer, componentIdOffset);
             BitConverter.GetBytes(this.MessageId).CopyTo(buffer, messageIdOffset);
             BitConverter.GetBytes((this.Data == null) ? 0 : this.Data.Length).CopyTo(buffer, dataOffset);
-            // 20 is dataOffset plus the 4-byte length field, the same position Deserialize reads
-            // from.
-            this.Data?.CopyTo(buffer, 20);
+            this.Data?.CopyTo(buffer, dataOffset + sizeof(int));
             return buffer;
         }
 

@@ -54,7 +54,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
         {
             if (rec == null)
             {
-                throw new ArgumentNullException($"{nameof(rec)}");
+                throw new ArgumentNullException(nameof(rec));
             }
 
             this.Timestamp = rec.Timestamp;

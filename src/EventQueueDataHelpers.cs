@@ -156,7 +156,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
         public static Guid GetQueueGuid(this IEventData data)
         {
             if (data == null)
-                throw new ArgumentNullException($"{nameof(data)}");
+                throw new ArgumentNullException(nameof(data));
 
             // Only the first EventRecordAttribute is read; a type carrying several attributes for
             // different queues reports just one of them.

@@ -16,7 +16,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
         {
             // A null record throws here instead of falling through to a string with empty fields.
             if (record == null)
-                throw new ArgumentNullException($"{nameof(record)}");
+                throw new ArgumentNullException(nameof(record));
 
             if (eventData)
             {

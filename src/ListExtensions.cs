@@ -13,7 +13,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
         {
             if (list == null)
             {
-                throw new ArgumentNullException($"{nameof(list)}");
+                throw new ArgumentNullException(nameof(list));
             }
 
             bool found = false;

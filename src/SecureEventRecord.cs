@@ -65,7 +65,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
         /// the default in the event descriptor.</param>
         /// <param name="timeStamp">Optional.  Timestamp of the event.  The
         /// current time is used if not supplied.</param>
-        public SecureEventRecord(UInt16 messageId, EventSeverity? severity = (EventSeverity?)null, DateTime? timeStamp = (DateTime?)null)
+        public SecureEventRecord(UInt16 messageId, EventSeverity? severity = null, DateTime? timeStamp = null)
         {
             // A messageId of UInt16.MaxValue, which the parameterless constructor passes, selects
             // the first EventRecordAttribute; any other value must equal that attribute's message
@@ -177,7 +177,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
         {
             if (rec == null)
             {
-                throw new ArgumentNullException($"{nameof(rec)}");
+                throw new ArgumentNullException(nameof(rec));
             }
             // With ?. a resolved type that does not derive from SecureEventRecord yields null
             // instead of throwing.
@@ -215,7 +215,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
         /// <returns></returns>
         public static IEventData FromGenericEvent(Guid eventQueueId, IEventData rec)
         {
-            if (rec == null) throw new ArgumentNullException($"{nameof(rec)}");
+            if (rec == null) throw new ArgumentNullException(nameof(rec));
 
             if (IsDecoded(rec))
             {
@@ -238,7 +238,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
             Guid eventQueueId,
             byte[] data)
         {
-            if (data == null) throw new ArgumentNullException($"{nameof(data)}");
+            if (data == null) throw new ArgumentNullException(nameof(data));
             // Checks only the 16-byte header; the 4-byte length field is optional.
             if (data.Length < dataOffset) throw new ArgumentOutOfRangeException($"data length of {data.Length} is not long enough for an event record");
 

@@ -49,7 +49,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
             // record type for each item.
             if (list == null)
             {
-                throw new ArgumentNullException($"{nameof(list)}");
+                throw new ArgumentNullException(nameof(list));
             }
             this.EventQueueId = eventQueueId;
             foreach (IEventData rec in list)
@@ -128,7 +128,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
         /// <returns></returns>
         public IEnumerator<IEventData> GetEnumerator()
         {
-            return (IEnumerator<IEventData>)this._list.GetEnumerator();
+            return this._list.GetEnumerator();
         }
 
         /// <summary>

@@ -248,18 +248,18 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
             // are read in this order.
             ushort mId = BitConverter.ToUInt16(data, messageIdOffset);
             ushort cId = BitConverter.ToUInt16(data, componentIdOffset);
-            byte[] bValue = null;
+            byte[] recordData = null;
             if (data.Length >= dataOffset + sizeof(int))
             {
-                UInt32 uValue = BitConverter.ToUInt32(data, dataOffset);
+                UInt32 dataLength = BitConverter.ToUInt32(data, dataOffset);
                 // The length is checked in 64-bit arithmetic, so a claimed length longer than
                 // the buffer leaves Data null instead of throwing. For example, a 24-byte buffer
                 // with length 4 gives 4 data bytes.
-                if( uValue != 0 && ((long)uValue + dataOffset + sizeof(int)) <= data.Length)
+                if( dataLength != 0 && ((long)dataLength + dataOffset + sizeof(int)) <= data.Length)
                 {
-                    bValue = new byte[uValue];
+                    recordData = new byte[dataLength];
                     // Data starts at offset 20, right after the 4-byte length field.
-                    Array.Copy(data, dataOffset + sizeof(int), bValue, 0, uValue);
+                    Array.Copy(data, dataOffset + sizeof(int), recordData, 0, dataLength);
                 }
             }
 
@@ -267,7 +267,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
             var ret = GetEventRecordObject(eventQueueId, cId, mId);
             // The severity is cast without validation, so values outside EventSeverity are kept as
             // they are.
-            ret?.SetRecordData(timeStamp, (EventSeverity)intSeverity, cId, mId, bValue);
+            ret?.SetRecordData(timeStamp, (EventSeverity)intSeverity, cId, mId, recordData);
 
             return ret;
         }

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Collections.Generic;
 using System.Linq;
-using Torritix.TrustedDevice.Sel.Interfaces;
 
 namespace Torritix.TrustedDevice.Sel.Interfaces
 {

@@ -313,7 +313,7 @@ namespace Torritix.TrustedDevice.Sel.Interfaces
                     }
                 }
 
-                // now check the all the i_event_data objects and look for a decorator
+                // now check all the IEventData types and look for a decorator
                 Assembly[] arrAssemblies = AppDomain.CurrentDomain.GetAssemblies();
                 foreach (Assembly a in arrAssemblies)
                 {
